@@ -1,0 +1,6 @@
+[System.Serializable]
+public class Duel
+{
+    public int index;
+    public string text;
+}
