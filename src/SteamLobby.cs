@@ -40,7 +40,7 @@ public class SteamLobby : MonoBehaviour
     public void HostLobby()
     {
         // The lobby size follows the network manager's connection limit.
-        SteamMatchmaking.CreateLobby(ELobbyType.k_ELobbyTypeFriendsOnly, manager.maxConnections);
+        SteamMatchmaking.CreateLobby(ELobbyType.k_ELobbyTypePublic, manager.maxConnections);
     }
 
     private void OnLobbyCreated(LobbyCreated_t _callback)

@@ -1,5 +1,6 @@
 // Stand-in for Steamworks.NET and the Steam client, not Steam: the user is STEAM_USER, the friends STEAM_FRIENDS,
-// each lobby a folder under STEAM_LOBBIES holding a file per data key. Events are delivered at once.
+// each lobby a folder under STEAM_LOBBIES holding a file per data key and its type; only public ones are listed.
+// Events are delivered at once.
 using System;
 using System.IO;
 using System.Linq;
@@ -20,7 +21,7 @@ namespace Steamworks
     }
 
     public enum EResult { k_EResultOK }
-    public enum ELobbyType { k_ELobbyTypeFriendsOnly }
+    public enum ELobbyType { k_ELobbyTypeFriendsOnly, k_ELobbyTypePublic }
     public enum ELobbyDistanceFilter { k_ELobbyDistanceFilterDefault }
     public enum EFriendFlags { k_EFriendFlagNone }
 
@@ -73,6 +74,7 @@ namespace Steamworks
         {
             var lobby = new CSteamID((ulong)Random.Shared.NextInt64(1, long.MaxValue));
             Directory.CreateDirectory(PathOf(lobby));
+            SetLobbyData(lobby, type.ToString(), "");
             AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(PathOf(lobby), true);
             Callback<LobbyCreated_t>.Deliver(new LobbyCreated_t { m_eResult = EResult.k_EResultOK, m_ulSteamIDLobby = lobby.m_SteamID });
             JoinLobby(lobby);
@@ -88,7 +90,7 @@ namespace Steamworks
 
         public static void RequestLobbyList()
         {
-            found = Directory.GetDirectories(lobbies).Select(folder => new CSteamID(ulong.Parse(Path.GetFileName(folder)))).ToArray();
+            found = Directory.GetDirectories(lobbies).Where(folder => File.Exists(Path.Combine(folder, "k_ELobbyTypePublic"))).Select(folder => new CSteamID(ulong.Parse(Path.GetFileName(folder)))).ToArray();
             Callback<LobbyMatchList_t>.Deliver(new LobbyMatchList_t { m_nLobbiesMatching = found.Length });
         }
 
