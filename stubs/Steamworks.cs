@@ -90,7 +90,8 @@ namespace Steamworks
 
         public static void RequestLobbyList()
         {
-            found = Directory.GetDirectories(lobbies).Where(folder => File.Exists(Path.Combine(folder, "k_ELobbyTypePublic"))).Select(folder => new CSteamID(ulong.Parse(Path.GetFileName(folder)))).ToArray();
+            found = Directory.GetDirectories(lobbies).Select(folder => new CSteamID(ulong.Parse(Path.GetFileName(folder))))
+                .Where(lobby => File.Exists(PathOf(lobby, "k_ELobbyTypePublic"))).ToArray();
             Callback<LobbyMatchList_t>.Deliver(new LobbyMatchList_t { m_nLobbiesMatching = found.Length });
         }
 
