@@ -74,7 +74,7 @@ public class MainMenue : MonoBehaviour, IManager
                 // persona name; the match is by display name, not by Steam ID.
                 for(int friendIndex = 0; friendIndex < SteamFriends.GetFriendCount(EFriendFlags.k_EFriendFlagNone); friendIndex++)
                 {
-                    if (SteamFriends.GetFriendPersonaName(SteamFriends.GetFriendByIndex(friendIndex, EFriendFlags.k_EFriendFlagNone)) == SteamMatchmaking.GetLobbyData((CSteamID)lobbyIDs[i].m_SteamID, "hostName"))
+                    if (SteamFriends.GetFriendPersonaName(SteamFriends.GetFriendByIndex(friendIndex, EFriendFlags.k_EFriendFlagNone)) == SteamMatchmaking.GetLobbyData(lobbyIDs[i], "hostName"))
                     {
                         isFriend = true;
                     }
@@ -85,8 +85,8 @@ public class MainMenue : MonoBehaviour, IManager
                 else
                 {
                     LobbyItemScript createdItem = Instantiate(lobbyItemPrefab, lobbyContainer).GetComponent<LobbyItemScript>();
-                    createdItem.lobbyID = (CSteamID)lobbyIDs[i].m_SteamID;
-                    createdItem.nameText.text = SteamMatchmaking.GetLobbyData((CSteamID)lobbyIDs[i].m_SteamID, "name");
+                    createdItem.lobbyID = lobbyIDs[i];
+                    createdItem.nameText.text = SteamMatchmaking.GetLobbyData(lobbyIDs[i], "name");
                     lobbieEntries.Add(createdItem);
 
                 }

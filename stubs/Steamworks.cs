@@ -15,8 +15,6 @@ namespace Steamworks
 
         public CSteamID(ulong id) => m_SteamID = id;
 
-        public static explicit operator CSteamID(ulong id) => new CSteamID(id);
-
         public override string ToString() => m_SteamID.ToString();
     }
 
