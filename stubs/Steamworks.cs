@@ -89,7 +89,7 @@ namespace Steamworks
         public static void RequestLobbyList()
         {
             found = Directory.GetDirectories(lobbies).Select(folder => new CSteamID(ulong.Parse(Path.GetFileName(folder))))
-                .Where(lobby => File.Exists(PathOf(lobby, "k_ELobbyTypePublic"))).ToArray();
+                .Where(lobby => File.Exists(PathOf(lobby, nameof(ELobbyType.k_ELobbyTypePublic)))).ToArray();
             Callback<LobbyMatchList_t>.Deliver(new LobbyMatchList_t { m_nLobbiesMatching = found.Length });
         }
 
